@@ -1,0 +1,51 @@
+using Dorlelio.InternalInterface.Controllers;
+using System.Data;
+using System.Linq;
+
+
+namespace Dorlelio.UserEvent.Model
+{
+    public class FunMaterials
+    {
+        /// <summary>
+        /// Callers must treat an empty result as "nothing to send".
+        /// </summary>
+        public static string funMaterials()
+        {
+            string carddress = "";
+            // Builds a map from material to station status for stations whose Materials is not
+            // "0"; ToDictionary throws if two such stations share the same material value.
+            var dicrealStationInformations = StationInformationDAL.GetList("").Tables[0].AsEnumerable().Cast<DataRow>().
+                //有物料的站点
+                Where(s => s.Field<string>("Materials") != "0").
+                Select(s => new
+                {
+                    materials = s.Field<string>("Materials"),
+                    status = s.Field<int>("Status")
+                }).ToDictionary(x => x.materials, x => x.status);
+            //有缓存物料并且没有任务状态
+            foreach (var material in Global.dicDBtoCallMaterialts.Values)
+            {
+                //站点是否存在配置的物料中
+                if (dicrealStationInformations.ContainsKey(material.Materialts))
+                {
+                    //满的
+                    if (dicrealStationInformations[material.Materialts] == Global.StationFill)
+                    {
+                        // Only the first full station with a pending call is returned, and its
+                        // IsTask flag is cleared so the next call moves on to another one.
+                        if (material.IsTask == true)
+                        {
+                            carddress = material.Materialts;
+                            material.IsTask = false;
+                            break;
+                        }
+                    }
+                }
+            }
+            // Returns an empty string when no full station has a pending call.
+            return carddress;
+        }
+        
+    }
+}
