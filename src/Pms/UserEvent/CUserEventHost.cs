@@ -1,8 +1,10 @@
+using Maticsoft.DBUtility;
 using Pms.EventLibrary;
 using Pms.UserEvent.OrderEvent;
 using Pms.UserEvent.StepBookEvent;
 using Pms.UserEvent.TaskBookEvent;
 using Pms.UserEvent.SystemEvent;
+using WeldeDex;
 
 namespace Pms.UserEvent
 {
@@ -42,7 +44,8 @@ namespace Pms.UserEvent
         /// </summary>
         private void InitUserConfig()
         {
-
+            CDBSetting.InitDBSetting();
+            DbHelperSQL.connectionString = CDBSetting.g_ConnectionString;
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 
 
-namespace Dorlelio.UserEvent.Model
+namespace Pms.UserEvent.Model
 {
     /// <summary>
     /// The numeric values are fixed and may be persisted, so they must not be renumbered.

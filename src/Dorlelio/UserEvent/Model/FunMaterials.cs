@@ -1,9 +1,9 @@
-using Dorlelio.InternalInterface.Controllers;
+using Pms.InternalInterface.Controllers;
 using System.Data;
 using System.Linq;
 
 
-namespace Dorlelio.UserEvent.Model
+namespace Pms.UserEvent.Model
 {
     public class FunMaterials
     {

@@ -1,13 +1,13 @@
 using HslCommunication;
 using HslCommunication.Profinet.Siemens;
-using Dorlelio.InternalInterface.Controllers;
-using Dorlelio.InternalInterface.Models;
+using Pms.InternalInterface.Controllers;
+using Pms.InternalInterface.Models;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 
 
-namespace Dorlelio.UserEvent.Model
+namespace Pms.UserEvent.Model
 {
     /// <summary>
     /// Shared static state for the plugin; every member is process-wide and read or written by many
@@ -42,17 +42,17 @@ namespace Dorlelio.UserEvent.Model
         /// <summary>
         /// 跨端口通讯数据交互数据配置（数据库与plc交互配置）
         /// </summary>
-        public static string AccessPath = AppDomain.CurrentDomain.BaseDirectory + "Plugins\\DORLELIO\\Config";
+        public static string AccessPath = AppDomain.CurrentDomain.BaseDirectory + "Plugins/DORLELIO/Config";
 
         /// <summary>
         /// 跨端口通讯数据交互数据配置（数据库与plc交互配置）
         /// </summary>
-        public static string CDBpath = AppDomain.CurrentDomain.BaseDirectory + "Plugins\\DORLELIO\\Config\\CDBSetting.xml";
+        public static string CDBpath = AppDomain.CurrentDomain.BaseDirectory + "Plugins/DORLELIO/Config/CDBSetting.xml";
 
         /// <summary>
         /// AGV在二楼辅具底部相关配置文档
         /// </summary>
-        public static string AGVAboveFetalToolSettingPath = AppDomain.CurrentDomain.BaseDirectory + "Plugins\\DORLELIO\\Config\\AGVAboveFetalToolSetting.xml";
+        public static string AGVAboveFetalToolSettingPath = AppDomain.CurrentDomain.BaseDirectory + "Plugins/DORLELIO/Config/AGVAboveFetalToolSetting.xml";
 
         /// <summary>
         /// 存放呼叫AGV任务信息列表

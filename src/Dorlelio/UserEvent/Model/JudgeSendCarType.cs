@@ -1,10 +1,10 @@
-using Dorlelio.InternalInterface.Controllers;
-using Dorlelio.InternalInterface.Models;
+using Pms.InternalInterface.Controllers;
+using Pms.InternalInterface.Models;
 using System;
 using System.Collections.Generic;
 
 
-namespace Dorlelio.UserEvent.Model
+namespace Pms.UserEvent.Model
 {
     /// <summary>
     /// 判定调配的数据库是否需要AGV小车，清机台，废料机通过

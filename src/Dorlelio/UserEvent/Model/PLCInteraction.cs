@@ -1,10 +1,9 @@
 using HslCommunication;
-using HslCommunication.Core;
 using HslCommunication.Profinet.Siemens;
 using Maticsoft.DBUtility;
-using Dorlelio.Common;
-using Dorlelio.InternalInterface.Controllers;
-using Dorlelio.InternalInterface.Models;
+using Pms.Common;
+using Pms.InternalInterface.Controllers;
+using Pms.InternalInterface.Models;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -14,7 +13,7 @@ using System.Data.SqlClient;
 using System.Linq;
 
 
-namespace Dorlelio.UserEvent.Model
+namespace Pms.UserEvent.Model
 {
     /// <summary>
     /// 跨端口PLC交互类
@@ -70,14 +69,13 @@ namespace Dorlelio.UserEvent.Model
                 }
                 else
                 {
-                    // The flags are cleared only on failure, so after a healthy window they stay
-                    // set and a later window is judged as healthy even if the byte stops changing.
-                    heart[0] = 0;
-                    heart[1] = 0;
                     //心跳不正常
                     Global.PlcConnectionStatus = 0;
                 }
-                // Starts a new sampling window.
+                // Starts a new sampling window; the flags are cleared so each window is judged on
+                // its own samples.
+                heart[0] = 0;
+                heart[1] = 0;
                 time = 0;
             }
         }

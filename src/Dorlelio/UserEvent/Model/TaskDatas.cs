@@ -1,7 +1,7 @@
 using System;
 
 
-namespace Dorlelio.UserEvent.Model
+namespace Pms.UserEvent.Model
 {
     /// <summary>
     /// PLC叫料任务

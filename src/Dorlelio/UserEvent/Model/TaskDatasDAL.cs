@@ -4,7 +4,7 @@ using System.Text;
 using Maticsoft.DBUtility;
 
 
-namespace Dorlelio.UserEvent.Model
+namespace Pms.UserEvent.Model
 {
     /// <summary>
     /// 数据访问类:PLCCallTask

@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace Dorlelio.UserEvent.Model
+namespace Pms.UserEvent.Model
 {
     public class XMLHelper
     {

@@ -1,4 +1,3 @@
-using Pms.Common.Settings;
 using System;
 using System.Collections.Generic;
 using System.Xml;

@@ -10,7 +10,7 @@ namespace Pms.UserEvent.Model
     /// </summary>
     public class CLog
     {
-        public static string CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Plugins\\PMS";
+        public static string CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory + "/Plugins/PMS";
 
         //日志文件最大值
         static readonly int FILE_LENGTH = 1 * 1024 * 1024;
@@ -23,11 +23,11 @@ namespace Pms.UserEvent.Model
         /// <summary>
         /// 当天日志文件目录
         /// </summary>
-        static readonly string strDir = CurrentDirectory + "\\Log";
+        static readonly string strDir = CurrentDirectory + "/Log";
         /// <summary>
         /// 备份日志文件目录
         /// </summary>
-        static readonly string strBakDir = CurrentDirectory + "\\HisLog";
+        static readonly string strBakDir = CurrentDirectory + "/HisLog";
         public List<string> mFileList = new List<string>();//存放文件名的List
         /// <summary>
         /// One process-local mutex guards every file write made through this class.
@@ -57,7 +57,7 @@ namespace Pms.UserEvent.Model
                 CreateDir(strDir);
             }
             string strFileName = uFileName + ".txt";
-            string strPath = strDir + "\\" + strFileName;//取出文件路径
+            string strPath = strDir + "/" + strFileName;//取出文件路径
             FileInfo finfo = new FileInfo(strPath);
             // Once the file is over 1 MB, its text plus the new entry goes to a backup and the
             // file is emptied; the new entry is not written to the main file.
@@ -118,7 +118,7 @@ namespace Pms.UserEvent.Model
             // If CreateText throws, the mutex is never released.
             m_MutexSection.WaitOne();//对当前线程开启互斥体中断 
 
-            FileInfo finfo = new FileInfo(strDir + "\\" + uFileName + ".txt");
+            FileInfo finfo = new FileInfo(strDir + "/" + uFileName + ".txt");
             StreamWriter wf = finfo.CreateText();
             wf.WriteLine(fileContext);
             wf.Close();
@@ -134,7 +134,7 @@ namespace Pms.UserEvent.Model
             m_MutexSection.WaitOne();//对当前线程开启互斥体中断 
             try
             {
-                FileInfo finfo = new FileInfo(strDir + "\\" + uFileName + ".txt");
+                FileInfo finfo = new FileInfo(strDir + "/" + uFileName + ".txt");
                 StreamWriter wr = finfo.AppendText();
                 wr.WriteLine(fileContext);
                 wr.Close();
@@ -219,7 +219,7 @@ namespace Pms.UserEvent.Model
         void DelBakFile(int n, string ID, string strText)
         {
             mFileList.Clear();
-            string strBakName = strBakDir + "\\";
+            string strBakName = strBakDir + "/";
             int filenum = GetBakFileNum(ID);
             // The names start with a timestamp, so after sorting the first entry is the oldest and
             // the last is the newest.
@@ -247,7 +247,7 @@ namespace Pms.UserEvent.Model
             {
                 if (filenum == 0)
                 {
-                    string TempBak = strBakDir + "\\";
+                    string TempBak = strBakDir + "/";
                     TempBak += GetSysTime();
                     TempBak += "_" + ID;
                     TempBak += "_";
@@ -263,7 +263,7 @@ namespace Pms.UserEvent.Model
                     FileInfo finfo = new FileInfo(backfile);
                     if (finfo.Length > FILE_BACK_LENGTH)
                     {
-                        string TempBak = strBakDir + "\\";
+                        string TempBak = strBakDir + "/";
                         TempBak += GetSysTime();
                         TempBak += "_" + ID;
                         TempBak += "_";

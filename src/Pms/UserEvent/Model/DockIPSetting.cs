@@ -1,5 +1,3 @@
-using Pms.Common.Settings;
-
 namespace Pms.UserEvent.Model
 {
    /// <summary>

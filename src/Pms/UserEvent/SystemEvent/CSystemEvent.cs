@@ -284,18 +284,9 @@ namespace Pms.UserEvent.SystemEvent
                     }
                     else
                     {
-                        // Invalid frame: drops the bytes that come before the first HeadCode so
-                        // the next pass starts on a possible frame header.
-                        int index = 0;
-                        for (int i = 0; i < receiveBuffer.Count; i++)
-                        {
-                            if (receiveBuffer[i] == HeadCode) { break; }
-                            else { index++; }
-                        }
-                        if (index > 0)
-                        {
-                            lock (portLock) { receiveBuffer.RemoveRange(0, index); };
-                        }
+                        // Invalid frame: the buffer only ever holds one whole packet, so the whole
+                        // packet is dropped and the buffer is free for the next one.
+                        lock (portLock) { receiveBuffer.RemoveRange(0, frameLength); };
 
                     }
                 }
@@ -531,7 +522,7 @@ namespace Pms.UserEvent.SystemEvent
             try
             {
                 //读取xml数据
-                string strPath = Global.AccessPath + @"\DockIPSetting.xml";
+                string strPath = Global.AccessPath + @"/DockIPSetting.xml";
                 // Creates an empty settings file if none exists; deserializing that empty file
                 // throws and skips the rest of the configuration.
                 if (!Directory.Exists(Global.AccessPath))//目录是否确认存在
@@ -552,7 +543,7 @@ namespace Pms.UserEvent.SystemEvent
 
                 #region 配置表读取：数据库 
                 #region 打开excel
-                string strPath1 = Global.AccessPath + "\\对接信息表.xls";//影响对接信息
+                string strPath1 = Global.AccessPath + "/对接信息表.xls";//影响对接信息
                 if (!File.Exists(strPath1))
                 {
                     File.Create(strPath1);
