@@ -1,6 +1,6 @@
 // Stand-in for System.Data.OleDb with the Excel (ACE) provider, which works on Windows only. It hands on to
 // ExcelDataReader: the connection string's Data Source is the workbook, "Select * From [NAME$]" names the sheet,
-// and HDR=YES (the default) makes the sheet's first row the column names. Empty cells are DBNull.
+// and, as with the plug-in's HDR=YES, the sheet's first row gives the column names. Empty cells are DBNull.
 using System.Data.Common;
 using System.IO;
 using System.Text;
@@ -37,8 +37,6 @@ namespace System.Data.OleDb
         {
             var settings = new DbConnectionStringBuilder { ConnectionString = selectConnection.ConnectionString };
             string sheet = Regex.Match(selectCommandText, @"\[(.+)\$\]").Groups[1].Value;
-            settings.TryGetValue("Extended Properties", out object properties);
-            bool header = !Regex.IsMatch(Convert.ToString(properties) ?? "", @"HDR\s*=\s*NO", RegexOptions.IgnoreCase);
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             using var stream = File.OpenRead(Convert.ToString(settings["Data Source"]));
             using var reader = ExcelReaderFactory.CreateReader(stream);
@@ -49,7 +47,6 @@ namespace System.Data.OleDb
                     continue;
                 }
                 int added = 0;
-                bool first = true;
                 while (reader.Read())
                 {
                     var values = new object[reader.FieldCount];
@@ -57,17 +54,13 @@ namespace System.Data.OleDb
                     {
                         values[i] = reader.GetValue(i) ?? DBNull.Value;
                     }
-                    if (first)
+                    if (dataTable.Columns.Count == 0)
                     {
-                        for (int i = 0; i < values.Length; i++)
+                        foreach (object name in values)
                         {
-                            dataTable.Columns.Add(header ? Convert.ToString(values[i]) : "F" + (i + 1));
+                            dataTable.Columns.Add(Convert.ToString(name));
                         }
-                        first = false;
-                        if (header)
-                        {
-                            continue;
-                        }
+                        continue;
                     }
                     dataTable.Rows.Add(values);
                     added++;
