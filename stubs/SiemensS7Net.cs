@@ -69,26 +69,10 @@ namespace HslCommunication.Profinet.Siemens
 
         public OperateResult Write(string address, byte value)
         {
-            return Write(address, new[] { value });
-        }
-
-        /// <summary>
-        /// Stores the four bytes of the value, high byte first, from the address on.
-        /// </summary>
-        public OperateResult Write(string address, int value)
-        {
-            return Write(address, new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value });
-        }
-
-        private OperateResult Write(string address, byte[] values)
-        {
             var check = Check(address, out string area, out int offset);
             if (check.IsSuccess)
             {
-                for (int i = 0; i < values.Length; i++)
-                {
-                    memory[$"{ipAddress}|{area}|{offset + i}"] = values[i];
-                }
+                memory[$"{ipAddress}|{area}|{offset}"] = value;
             }
             return check;
         }

@@ -64,8 +64,10 @@ namespace Pms.UserEvent.Tests
             Plc.Write("DB3.10", (byte)7);
             try
             {
-                // Alarm 10 as an int at vehicle 1's exception address; 0 at vehicle 2's, which has none.
-                Assert.True(WaitUntil(() => Read("DB4.2") == 6 && Read("DB3.0", "DB3.1", "DB3.2", "DB3.3").SequenceEqual(new byte[] { 0, 0, 0, 10 }) && Read("DB3.10") == 0, 20000));
+                // Alarm 10 as one byte at vehicle 1's exception address; 0 at vehicle 2's, which has none.
+                Assert.True(WaitUntil(() => Read("DB4.2") == 6 && Read("DB3.0") == 10 && Read("DB3.10") == 0, 20000));
+                CCarrierController.Carriers[1].WarningObstacle = false;
+                Assert.True(WaitUntil(() => Read("DB3.0") == 0, 20000));
             }
             finally
             {

@@ -182,7 +182,7 @@ namespace Pms.UserEvent.Model
                     else
                     {
                         //发送给PLC一个异常名称的ID
-                        dicRealstations.ForEach(x => Global.SiemensS7Net.Write(item.Value, x));
+                        dicRealstations.ForEach(x => Global.SiemensS7Net.Write(item.Value, (byte)x));
                     }
                 }
             }
