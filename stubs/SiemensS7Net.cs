@@ -51,39 +51,38 @@ namespace HslCommunication.Profinet.Siemens
 
         public OperateResult ConnectServer()
         {
-            return Check(null, out _, out _);
+            return Check(null, out _);
         }
 
         public OperateResult<byte> ReadByte(string address)
         {
             var result = new OperateResult<byte>();
-            var check = Check(address, out string area, out int offset);
+            var check = Check(address, out string key);
             result.IsSuccess = check.IsSuccess;
             result.Message = check.Message;
             if (check.IsSuccess)
             {
-                result.Content = memory.GetValueOrDefault($"{ipAddress}|{area}|{offset}");
+                result.Content = memory.GetValueOrDefault(key);
             }
             return result;
         }
 
         public OperateResult Write(string address, byte value)
         {
-            var check = Check(address, out string area, out int offset);
+            var check = Check(address, out string key);
             if (check.IsSuccess)
             {
-                memory[$"{ipAddress}|{area}|{offset}"] = value;
+                memory[key] = value;
             }
             return check;
         }
 
         /// <summary>
-        /// Checks that the PLC can be reached and, for an address, splits it into its area and byte offset.
+        /// Checks that the PLC can be reached and, for an address, gives its memory key.
         /// </summary>
-        private OperateResult Check(string address, out string area, out int offset)
+        private OperateResult Check(string address, out string key)
         {
-            area = null;
-            offset = 0;
+            key = null;
             if (!IPAddress.TryParse(ipAddress, out var ip) || !IPAddress.IsLoopback(ip))
             {
                 return new OperateResult { Message = $"Connect to {ipAddress} failed: no PLC answers there." };
@@ -97,8 +96,9 @@ namespace HslCommunication.Profinet.Siemens
             {
                 return new OperateResult { Message = $"Address '{address}' is not an S7 byte address." };
             }
-            area = (match.Groups[1].Success ? match.Groups[1].Value : match.Groups[3].Value).ToUpperInvariant();
-            offset = int.Parse(match.Groups[1].Success ? match.Groups[2].Value : match.Groups[4].Value);
+            string area = (match.Groups[1].Success ? match.Groups[1].Value : match.Groups[3].Value).ToUpperInvariant();
+            int offset = int.Parse(match.Groups[1].Success ? match.Groups[2].Value : match.Groups[4].Value);
+            key = $"{ipAddress}|{area}|{offset}";
             return new OperateResult { IsSuccess = true };
         }
     }
