@@ -1,7 +1,7 @@
 // Stand-in for Maticsoft.DBUtility.DbHelperSQL and the SQL Server behind it, neither of which can be had here.
 // It hands each statement on to SQLite: every Initial Catalog of the connection string is the file <catalog>.db
-// in the program folder, made new from Sql/CreateTables.sql. Two SQL Server forms that the plug-in sends and
-// SQLite lacks are rewritten: IDENT_CURRENT('T') and "delete T where ...".
+// in the program folder, made new from Sql/CreateTables.sql. One SQL Server form that the plug-in sends and
+// SQLite lacks is rewritten: "delete T where ...".
 using System;
 using System.Data;
 using System.Data.Common;
@@ -63,7 +63,6 @@ namespace Maticsoft.DBUtility
 
         private static SqliteCommand Command(SqliteConnection connection, string sql, SqlParameter[] parameters)
         {
-            sql = Regex.Replace(sql, @"IDENT_CURRENT\('(\w+)'\)", "(SELECT seq FROM sqlite_sequence WHERE name='$1')", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"^\s*delete\s+(?!from\s)", "delete from ", RegexOptions.IgnoreCase);
             var command = connection.CreateCommand();
             command.CommandText = sql;

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading;
@@ -59,11 +61,16 @@ namespace Pms.UserEvent.Tests
         [Fact]
         public void StationMaterialsAndVehicleAlarmsGoToThePlc()
         {
-            StationInformationDAL.Update(3, Global.StationEmpty, "6");
-            CCarrierController.Carriers[1].WarningObstacle = true;
-            Plc.Write("DB3.10", (byte)7);
+            // A material that is not a number fails a pass of the dock loop; the loop goes on.
+            string bad = "x" + Guid.NewGuid().ToString("N");
+            string dockLog = Path.Combine(CLog.CurrentDirectory, "Log", "2" + DateTime.Today.ToString("yyyy-MM-dd") + ".txt");
             try
             {
+                StationInformationDAL.Update(3, Global.StationEmpty, bad);
+                Assert.True(WaitUntil(() => File.Exists(dockLog) && File.ReadAllText(dockLog).Contains(bad), 20000));
+                StationInformationDAL.Update(3, Global.StationEmpty, "6");
+                CCarrierController.Carriers[1].WarningObstacle = true;
+                Plc.Write("DB3.10", (byte)7);
                 // Alarm 10 as one byte at vehicle 1's exception address; 0 at vehicle 2's, which has none.
                 Assert.True(WaitUntil(() => Read("DB4.2") == 6 && Read("DB3.0") == 10 && Read("DB3.10") == 0, 20000));
                 CCarrierController.Carriers[1].WarningObstacle = false;
@@ -100,6 +107,8 @@ namespace Pms.UserEvent.Tests
         public void PendingCallBecomesAHostOrderForAnEmptyVehicle()
         {
             CCarrierController.Carriers[2].Online = false;
+            // S3 shares S1's material.
+            StationInformationDAL.Update(3, Global.StationEmpty, "1");
             try
             {
                 SetNeed("DB5.0", 1);
@@ -117,6 +126,7 @@ namespace Pms.UserEvent.Tests
             finally
             {
                 CCarrierController.Carriers[2].Online = true;
+                StationInformationDAL.Update(3, Global.StationEmpty, "0");
             }
         }
 
@@ -210,7 +220,15 @@ namespace Pms.UserEvent.Tests
             // A call wants the material vehicle 1 carries: the next order is a transfer (Task4).
             SetLoad(1, 5);
             SetNeed("DB5.1", 5);
-            Assert.True(Step(63006, "end", "B", 1).IsSuccessed);
+            StationInformationDAL.Update(3, Global.StationEmpty, "1");
+            try
+            {
+                Assert.True(Step(63006, "end", "B", 1).IsSuccessed);
+            }
+            finally
+            {
+                StationInformationDAL.Update(3, Global.StationEmpty, "0");
+            }
             Assert.Equal(3, Read("DB2.3"));
             Assert.Equal(1, Assert.Single(Orders("BookTemplateID='Task4' and OrderPriority=5")).CarrierType);
         }

@@ -130,6 +130,15 @@ namespace Pms.UserEvent.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, relative)));
                 File.Copy(file, Path.Combine(dir, relative));
             }
+            output = RunHostIn(dir, input);
+            return dir;
+        }
+
+        /// <summary>
+        /// Runs the example host in a folder with this standard input, and gives what it printed.
+        /// </summary>
+        public static string RunHostIn(string dir, string input)
+        {
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet", Path.Combine(dir, "example.dll"))
             {
                 RedirectStandardInput = true,
@@ -138,9 +147,9 @@ namespace Pms.UserEvent.Tests
             using var process = Process.Start(start);
             process.StandardInput.Write(input);
             process.StandardInput.Close();
-            output = process.StandardOutput.ReadToEnd();
+            string output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
-            return dir;
+            return output;
         }
     }
 

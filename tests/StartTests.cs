@@ -27,12 +27,15 @@ namespace Pms.UserEvent.Tests
             Assert.Contains("Initial Catalog=BelvirioQRCodeDB2;", DbHelperSQL.connectionString);
             Assert.Equal(3, StationInformationDAL.GetList("").Tables[0].Rows.Count);
 
-            // Without CDBSetting.xml an empty one is made and the default string, catalog "ss", stands.
+            // Without CDBSetting.xml an empty one is made and the default string, catalog "ss", stands;
+            // on the next start that empty file is reported and the default still stands.
             string dir = RunHost("", "CDBSetting.xml", out _);
             try
             {
                 Assert.Equal(0, new FileInfo(Path.Combine(dir, "Plugins/DORLELIO/Config/CDBSetting.xml")).Length);
                 Assert.True(File.Exists(Path.Combine(dir, "ss.db")));
+                Assert.Contains("There is an error in XML document", RunHostIn(dir, ""));
+                Assert.False(File.Exists(Path.Combine(dir, "BelvirioQRCodeDB2.db")));
             }
             finally
             {
@@ -55,7 +58,7 @@ namespace Pms.UserEvent.Tests
             // Without DockIPSetting.xml the rest is skipped: no call is configured, so a call is not answered.
             string dir = RunHost("plc DB1.0 4\nwait 600\nplc DB1.0\n", "DockIPSetting.xml", out string output);
             Directory.Delete(dir, true);
-            Assert.Contains("DockIPSetting.xml", output);
+            Assert.Contains("There is an error in XML document", output);
             Assert.EndsWith("4", output.Trim());
         }
 
@@ -93,6 +96,7 @@ namespace Pms.UserEvent.Tests
             Assert.Equal(2, StationInformationDAL.GetStatus(9));
             Assert.Equal("0", StationInformationDAL.GetMaterials(9));
             Assert.Equal(Tuple.Create(9, true), StationInformationDAL.GetID("S9"));
+            Assert.Equal(Tuple.Create(1, true), StationInformationDAL.GetID("S1"));
             Assert.True(StationInformationDAL.Update(9, 4, 5));
             var station = StationInformationDAL.GetList("ID=9").Tables[0].Rows[0];
             Assert.Equal("4 5", $"{station["LocationX"]} {station["LocationY"]}");

@@ -31,8 +31,8 @@ namespace WeldeDex
                 return;
             }
 
-            // If reading or deserializing fails, the error is only written to the console and
-            // g_DBSetting keeps its previous values, which still go into the connection string.
+            // If reading or deserializing fails, as it does for the empty file made above, the error
+            // is written to the console and g_ConnectionString is left as it was, like a missing file.
             XmlSerializer mySerializer = new XmlSerializer(g_DBSetting.GetType());
             try
             {
@@ -44,6 +44,7 @@ namespace WeldeDex
             catch (System.Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                return;
             }
 
             // Values are inserted unescaped, so a semicolon inside any field would split it into

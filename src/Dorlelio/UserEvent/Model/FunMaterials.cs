@@ -14,7 +14,7 @@ namespace Pms.UserEvent.Model
         {
             string carddress = "";
             // Builds a map from material to station status for stations whose Materials is not
-            // "0"; ToDictionary throws if two such stations share the same material value.
+            // "0"; stations that share a material count as full if any of them is full.
             var dicrealStationInformations = StationInformationDAL.GetList("").Tables[0].AsEnumerable().Cast<DataRow>().
                 //有物料的站点
                 Where(s => s.Field<string>("Materials") != "0").
@@ -22,7 +22,7 @@ namespace Pms.UserEvent.Model
                 {
                     materials = s.Field<string>("Materials"),
                     status = s.Field<int>("Status")
-                }).ToDictionary(x => x.materials, x => x.status);
+                }).GroupBy(x => x.materials, x => x.status).ToDictionary(g => g.Key, g => g.Contains(Global.StationFill) ? Global.StationFill : g.First());
             //有缓存物料并且没有任务状态
             foreach (var material in Global.dicDBtoCallMaterialts.Values)
             {

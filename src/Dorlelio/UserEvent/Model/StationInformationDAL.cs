@@ -88,11 +88,8 @@ namespace Pms.UserEvent.Model
             DataTable dt = DbHelperSQL.Query(strSql.ToString(), new SqlParameter("@Name", name ?? "")).Tables[0];
             if (dt.Rows.Count > 0)
             {
-                // Returns the table's last identity value, not the ID of the row that matched.
-                string sql1 = "SELECT IDENT_CURRENT('StationInformation')";
-                DataTable dt1 = DbHelperSQL.Query(sql1)?.Tables[0];
-                // int.Parse throws on null, so the ?. guards do not prevent an exception here.
-                int IDollumber = int.Parse(dt1?.Rows[0][0].ToString());
+                // Returns the ID of the row that matched.
+                int IDollumber = int.Parse(dt.Rows[0]["ID"].ToString());
                 return Tuple.Create(IDollumber, true);
             }
             else

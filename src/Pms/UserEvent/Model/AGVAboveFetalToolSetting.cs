@@ -17,7 +17,7 @@ namespace Pms.UserEvent.Model
             if (!System.IO.File.Exists(Global.AGVAboveFetalToolSettingPath))
             {
               
-                XMLHelper.CreateOrLoadXml(Global.AGVAboveFetalToolSettingPath, "AGVAboveFetalToolSetting");
+                XMLHelper.CreateOrLoadXml(Global.AGVAboveFetalToolSettingPath, "ArrayOfAGVAboveFetalTool");
                 ReadXML();
             }
             else

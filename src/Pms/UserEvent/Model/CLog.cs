@@ -115,11 +115,12 @@ namespace Pms.UserEvent.Model
         /// <param name="fileContext"></param>
         void CreateMyFile(string uFileName, string fileContext)
         {
-            // If CreateText throws, the mutex is never released.
+            // If AppendText throws, the mutex is never released. AppendText keeps what another
+            // thread wrote to the new file first.
             m_MutexSection.WaitOne();//对当前线程开启互斥体中断 
 
             FileInfo finfo = new FileInfo(strDir + "/" + uFileName + ".txt");
-            StreamWriter wf = finfo.CreateText();
+            StreamWriter wf = finfo.AppendText();
             wf.WriteLine(fileContext);
             wf.Close();
             m_MutexSection.ReleaseMutex(); //将当前线程位置释放
@@ -224,7 +225,7 @@ namespace Pms.UserEvent.Model
             // The names start with a timestamp, so after sorting the first entry is the oldest and
             // the last is the newest.
             mFileList.Sort();
-            if (filenum > n)
+            if (filenum >= n)
             {
                 string backfile = strBakName + mFileList[filenum - 1];
                 FileInfo finfo = new FileInfo(backfile);
@@ -233,8 +234,8 @@ namespace Pms.UserEvent.Model
                     strBakName += mFileList[0];
                     FileInfo finfotemp = new FileInfo(strBakName);
                     finfotemp.Delete();
-                    // Each recursion deletes one file and rescans, so it ends once the count is n
-                    // or fewer.
+                    // Each recursion deletes one file and rescans, so it ends once the count is
+                    // below n, leaving room for the new backup.
                     DelBakFile(n, ID, strText);
                 }
                 else
@@ -257,7 +258,7 @@ namespace Pms.UserEvent.Model
                     wr.Write(strText);
                     wr.Close();
                 }
-                else if (filenum > 0 && filenum <= n)
+                else if (filenum > 0 && filenum < n)
                 {
                     string backfile = strBakName + mFileList[filenum - 1];
                     FileInfo finfo = new FileInfo(backfile);

@@ -41,13 +41,13 @@ namespace Pms.UserEvent.StepBookEvent
         {
             var AGV = e.TaskBook.Carrier;
             // Maps each material that is not "0" to its station status; a material repeated across
-            // stations makes ToDictionary throw.
+            // stations counts as full if any of its stations is full.
             var materials = StationInformationDAL.GetList("").Tables[0].AsEnumerable().Cast<DataRow>().Where(dr => dr.Field<string>("Materials") != "0")
                 .Select(dr => new
                 {
                     materials = dr.Field<string>("Materials"),
                     status = dr.Field<int>("Status")
-                }).ToDictionary(x => x.materials, x => x.status);
+                }).GroupBy(x => x.materials, x => x.status).ToDictionary(g => g.Key, g => g.Contains(Global.StationFill) ? Global.StationFill : g.First());
             CCarrierController cCarrierController = new CCarrierController();
             foreach (var item in Global.dicAGVtoFetalID)
             {

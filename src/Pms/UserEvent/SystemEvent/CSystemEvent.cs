@@ -124,9 +124,9 @@ namespace Pms.UserEvent.SystemEvent
         }
         private void RealTimeDock()
         {
-            try
+            while (true)
             {
-                while (true)
+                try
                 {
                     if (Global.connect.IsSuccess)
                     {
@@ -148,11 +148,13 @@ namespace Pms.UserEvent.SystemEvent
                         Init();
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                string strError = $"{ex.Message}{ex.StackTrace}";
-                Model.CLog.log.WriteLog("2", strError);
+                catch (Exception ex)
+                {
+                    string strError = $"{ex.Message}{ex.StackTrace}";
+                    Model.CLog.log.WriteLog("2", strError);
+                    // The loop goes on after a fault, at its usual pace.
+                    Thread.Sleep(1000);
+                }
             }
         }
         #region    透传数据处理
@@ -294,6 +296,8 @@ namespace Pms.UserEvent.SystemEvent
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message + ex.StackTrace);
+                // A frame that fails is dropped, so later frames are still taken.
+                lock (portLock) { receiveBuffer.Clear(); }
             }
         }
         #endregion
@@ -417,8 +421,7 @@ namespace Pms.UserEvent.SystemEvent
                 }
 
 
-                // ToDictionary throws if two stations share the same non-"0" Materials value,
-                // which aborts the whole pass.
+                // Stations that share a Materials value count as full if any of them is full.
                 var stationInformationDt = StationInformationDAL.GetList("")
                     .Tables[0]
                     .AsEnumerable()
@@ -427,7 +430,7 @@ namespace Pms.UserEvent.SystemEvent
                     {
                         materials = dr.Field<string>("Materials"),
                         status = dr.Field<int>("Status")
-                    }).ToDictionary(p => p.materials, p => p.status);
+                    }).GroupBy(p => p.materials, p => p.status).ToDictionary(g => g.Key, g => g.Contains(Global.StationFill) ? Global.StationFill : g.First());
 
 
                 foreach (var dic in Global.dicDBtoCallMaterialts.Values)
@@ -453,7 +456,7 @@ namespace Pms.UserEvent.SystemEvent
                     {
                         TaskDatas TaskDatas = new TaskDatas();
                         // TaskDatas rows are keyed by this time-based string.
-                        TaskDatas.TaskID = DateTime.Now.ToString("yyyymmddhhmmssffff");
+                        TaskDatas.TaskID = DateTime.Now.ToString("yyyyMMddHHmmssffff");
                         TaskDatas.TaskType = callcardata.type;
                         TaskDatas.TaskStatus = MiddleEOrderStatus.Add.ToString();
                         TaskDatas.CallTime = DateTime.Now;
@@ -493,9 +496,9 @@ namespace Pms.UserEvent.SystemEvent
             Global.SiemensS7Net = new HslCommunication.Profinet.Siemens.SiemensS7Net(HslCommunication.Profinet.Siemens.SiemensPLCS.S1500, Global.dockIPSetting.PLCIPAddress);//ip为自己的值
             // Timeout in milliseconds for each connect attempt.
             Global.SiemensS7Net.ConnectTimeOut = 1000;
-            Global.connect = Global.SiemensS7Net.ConnectServer();
             Global.SiemensS7Net.Rack = (byte)Global.dockIPSetting.PLCRack;//西门子的机架号',默认为0'
             Global.SiemensS7Net.Slot = (byte)Global.dockIPSetting.Slot;
+            Global.connect = Global.SiemensS7Net.ConnectServer();
         }
         #endregion
 
@@ -531,7 +534,7 @@ namespace Pms.UserEvent.SystemEvent
                 }
                 if (!File.Exists(strPath))//文件是否确认存在
                 {
-                    File.Create(strPath);
+                    File.Create(strPath).Dispose();
                 }
                 var xmlSerializer = new XmlSerializer(Global.dockIPSetting.GetType());
                 using (TextReader sw = new StreamReader(strPath))
@@ -546,7 +549,7 @@ namespace Pms.UserEvent.SystemEvent
                 string strPath1 = Global.AccessPath + "/对接信息表.xls";//影响对接信息
                 if (!File.Exists(strPath1))
                 {
-                    File.Create(strPath1);
+                    File.Create(strPath1).Dispose();
                 }
 
                 string Provider = "Provider=Microsoft.ACE.OLEDB.12.0;";
@@ -716,8 +719,8 @@ namespace Pms.UserEvent.SystemEvent
                         foreach (var item in Global.dicAGVtoFetalID)
                         {
                             _CarrierController.GetCarrier(item.Key, out var carrier);
-                            // Skips AGVs that are offline or whose current order has source 2.
-                            if (carrier.SystemOrderSource == 2 || !carrier.Online) { continue; }//送模单，手动单系统送货单，已经是这个物料了，这个车需要塞进接料列表里头。
+                            // Skips AGVs that the fleet does not hold, are offline or whose current order has source 2.
+                            if (carrier == null || carrier.SystemOrderSource == 2 || !carrier.Online) { continue; }//送模单，手动单系统送货单，已经是这个物料了，这个车需要塞进接料列表里头。
 
 
                             // AGVs are sorted into three groups: dicS holds those already carrying
