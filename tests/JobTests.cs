@@ -118,10 +118,10 @@ namespace Pms.UserEvent.Tests
                 Plc.Write("DB1.0", (byte)4);
                 COrderInfo order = null;
                 Assert.True(WaitUntil(() => (order = Orders("BookTemplateID='Task1' and Reserved1='1'").FirstOrDefault()) != null
-                    && DbHelperSQL.Query("select * from HisPLCCallTask where TaskID=@TaskID and TaskStatus='Successful'", new SqlParameter("@TaskID", order.OrderID)).Tables[0].Rows.Count == 1));
+                    && DbHelperSQL.Query("select * from HisPLCCallTask where TaskID=@TaskID and TaskStatus='Successful'", new SqlParameter("@TaskID", order.OrderID)).Tables[0].Rows.Count == 1
+                    && TaskDatasDAL.GetList($"TaskID='{order.OrderID}'").Rows.Count == 0));
                 Assert.Equal(1, order.CarrierType);
                 Assert.Equal(Global.StationTasking, StationInformationDAL.GetStatus(1));
-                Assert.Empty(TaskDatasDAL.GetList($"TaskID='{order.OrderID}'").Rows);
             }
             finally
             {
