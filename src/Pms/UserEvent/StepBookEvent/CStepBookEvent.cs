@@ -16,8 +16,7 @@ namespace Pms.UserEvent.StepBookEvent
         {
             Behavior_61000 behavior_61000 = new Behavior_61000();
             Behavior_62000 behavior_62000 = new Behavior_62000();
-            // The variable name says 65248, but the type created is Behavior_65284.
-            Behavior_65284 behavior_65248 = new Behavior_65284();
+            Behavior_65284 behavior_65284 = new Behavior_65284();
             Behavior_63001 behavior_63001 = new Behavior_63001();
             Behavior_63002 behavior_63002 = new Behavior_63002();
             Behavior_63003 behavior_63003 = new Behavior_63003();
