@@ -707,9 +707,9 @@ namespace Pms.UserEvent.SystemEvent
                 {
                     int TaskType = dr.Field<int>("TaskType");
                     bool IsHasSameMaterialts = false;
-                    Dictionary<int, string> dicS = new Dictionary<int, string>();
-                    Dictionary<int, string> dicS1 = new Dictionary<int, string>();
-                    Dictionary<int, string> dicS2 = new Dictionary<int, string>();
+                    Dictionary<int, string> dicSameMaterial = new Dictionary<int, string>();
+                    Dictionary<int, string> dicOtherMaterial = new Dictionary<int, string>();
+                    Dictionary<int, string> dicNoMaterial = new Dictionary<int, string>();
 
                     // Only call-material rows (type 4) are converted here; other types stay in the
                     // Add state.
@@ -723,9 +723,9 @@ namespace Pms.UserEvent.SystemEvent
                             if (carrier == null || carrier.SystemOrderSource == 2 || !carrier.Online) { continue; }//送模单，手动单系统送货单，已经是这个物料了，这个车需要塞进接料列表里头。
 
 
-                            // AGVs are sorted into three groups: dicS holds those already carrying
-                            // a requested material, dicS1 those carrying another material, and
-                            // dicS2 empty ones.
+                            // AGVs are sorted into three groups: dicSameMaterial holds those already
+                            // carrying a requested material, dicOtherMaterial those carrying another
+                            // material, and dicNoMaterial empty ones.
                             if (item.Value != Global.NoMaterials)//小车有料，但是有一段代码是小车没料的时候，会往dicSearchMaterilts里头添加，但是呢，这边只考虑小车有料这个情况。
                             {
                                 foreach (var material in Global.dicDBtoCallMaterialts.Values)
@@ -733,9 +733,9 @@ namespace Pms.UserEvent.SystemEvent
                                     if (material.Materialts == item.Value && item.Value != "0")
                                     {
                                         //叫料对应在架物料相同的AGV                                   
-                                        if (!dicS.ContainsKey(item.Key))
+                                        if (!dicSameMaterial.ContainsKey(item.Key))
                                         {
-                                            dicS.Add(item.Key, item.Value);//小车有料，并与需求料同等
+                                            dicSameMaterial.Add(item.Key, item.Value);//小车有料，并与需求料同等
                                         }
                                         IsHasSameMaterialts = true;
 
@@ -744,18 +744,18 @@ namespace Pms.UserEvent.SystemEvent
                                     {
                                         // 叫料对应在架物料不相同AGV
                                         //小车有料
-                                        if (!dicS1.ContainsKey(item.Key))
+                                        if (!dicOtherMaterial.ContainsKey(item.Key))
                                         {
-                                            dicS1.Add(item.Key, item.Value);//不同于需求料
+                                            dicOtherMaterial.Add(item.Key, item.Value);//不同于需求料
                                         }
                                     }
                                 }
                             }
                             else
                             {
-                                if (!dicS2.ContainsKey(item.Key))
+                                if (!dicNoMaterial.ContainsKey(item.Key))
                                 {//小车没料，放到无料索引里头
-                                    dicS2.Add(item.Key, item.Value);
+                                    dicNoMaterial.Add(item.Key, item.Value);
                                 }
                             }
 
@@ -765,14 +765,14 @@ namespace Pms.UserEvent.SystemEvent
                         // with other material. A return value of 0 means no candidate.
                         if (!IsHasSameMaterialts)
                         {
-                            int agvid = JudgeSendCarType.SendCarType(dicS2);
+                            int noMaterialCarrierType = JudgeSendCarType.SendCarType(dicNoMaterial);
 
-                            if (agvid != 0)
+                            if (noMaterialCarrierType != 0)
                             {
                                 string materialts = FunMaterials.funMaterials();
                                 if (materialts != "")
                                 {
-                                    AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 1, materialts, agvid, 1);//任务转到taskdatas，执行任务 
+                                    AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 1, materialts, noMaterialCarrierType, 1);//任务转到taskdatas，执行任务 
                                     // Each break ends the row loop, so at most one task is
                                     // converted per pass.
                                     break;
@@ -780,7 +780,7 @@ namespace Pms.UserEvent.SystemEvent
                                 else
                                 {
                                     //异常
-                                    AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 5, "", agvid, 1);
+                                    AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 5, "", noMaterialCarrierType, 1);
                                     break;
                                 }
 
@@ -789,19 +789,19 @@ namespace Pms.UserEvent.SystemEvent
                             else
                             {
                                 //发送回收信号按钮
-                                int agvNotoFetlid = JudgeSendCarType.SendCarType(dicS1);
-                                if (agvNotoFetlid != 0)
+                                int otherMaterialCarrierType = JudgeSendCarType.SendCarType(dicOtherMaterial);
+                                if (otherMaterialCarrierType != 0)
                                 {
                                     string materialts = FunMaterials.funMaterials();
                                     if (materialts != "")
                                     {
-                                        AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 3, materialts, agvNotoFetlid, 1);
+                                        AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 3, materialts, otherMaterialCarrierType, 1);
                                         break;
                                     }
                                     else
                                     {
                                         //取不到回收 
-                                        AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 2, "", agvNotoFetlid, 5);
+                                        AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 2, "", otherMaterialCarrierType, 5);
                                         break;
                                     }
                                 }
@@ -809,10 +809,10 @@ namespace Pms.UserEvent.SystemEvent
                         }
                         else
                         {//可以下任务叫实料了 1
-                            int congyouliaosuoyin = JudgeSendCarType.SendCarType(dicS);
-                            if (congyouliaosuoyin != 0)
+                            int sameMaterialCarrierType = JudgeSendCarType.SendCarType(dicSameMaterial);
+                            if (sameMaterialCarrierType != 0)
                             {
-                                AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 4, dr.Field<string>("Materials"), congyouliaosuoyin, 1);
+                                AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 4, dr.Field<string>("Materials"), sameMaterialCarrierType, 1);
                                 break;
                             }
                         }
