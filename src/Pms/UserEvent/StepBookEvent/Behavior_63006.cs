@@ -1,6 +1,7 @@
 using Pms.EventLibrary.TaskEvent;
 using Pms.EventLibrary.TaskEventArgs;
 using Pms.InternalInterface.Controllers;
+using Pms.Common.SystemEnum;
 using Pms.InternalInterface.Models;
 using Pms.UserEvent.Model;
 using System;
@@ -72,7 +73,7 @@ namespace Pms.UserEvent.StepBookEvent
                                     CCarrier cCarrier;
                                     cCarrierController.GetCarrier(AGV, out cCarrier);
                                     int carType = JudgeSendCarType.CarTypeConverterSendCar(cCarrier.Type);
-                                    AddOrderData.AddTask(false, "", 3, model.Materialts, carType, 5);
+                                    AddOrderData.AddTask(false, "", (int)Task.输送回收, model.Materialts, carType, 5);
                                     model.IsTask = false;
                                     flag = true;
                                     break;
@@ -86,8 +87,8 @@ namespace Pms.UserEvent.StepBookEvent
                             CCarrier cCarrier;
                             cCarrierController.GetCarrier(AGV, out cCarrier);
                             int carType = JudgeSendCarType.CarTypeConverterSendCar(cCarrier.Type);
-                            AddOrderData.AddTask(false, "", 2, "", carType, 5);
-                            AddOrderData.AddTask(false, "", 5, "", carType, 2);
+                            AddOrderData.AddTask(false, "", (int)Task.单回收, "", carType, 5);
+                            AddOrderData.AddTask(false, "", (int)Task.回收, "", carType, 2);
                             break;
                         }
                     }
@@ -96,7 +97,7 @@ namespace Pms.UserEvent.StepBookEvent
                         CCarrier cCarrier;
                         cCarrierController.GetCarrier(AGV, out cCarrier);
                         int carType = JudgeSendCarType.CarTypeConverterSendCar(cCarrier.Type);
-                        AddOrderData.AddTask(false, DateTime.Now.ToString(), 4, "", carType, 5);
+                        AddOrderData.AddTask(false, DateTime.Now.ToString(), (int)Task.中转, "", carType, 5);
                     }
                 }
             }

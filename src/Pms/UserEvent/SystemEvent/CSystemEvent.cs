@@ -7,6 +7,7 @@ using System.Threading;
 using System.Net.Sockets;
 using Pms.InternalInterface.Models;
 using Pms.UserEvent.Model;
+using Pms.Common.SystemEnum;
 using System.Data;
 using System.Xml.Serialization;
 using System.IO;
@@ -772,7 +773,7 @@ namespace Pms.UserEvent.SystemEvent
                                 string materialts = FunMaterials.funMaterials();
                                 if (materialts != "")
                                 {
-                                    AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 1, materialts, noMaterialCarrierType, 1);//任务转到taskdatas，执行任务 
+                                    AddOrderData.AddTask(true, dr.Field<string>("TaskID"), (int)Task.单输送, materialts, noMaterialCarrierType, 1);//任务转到taskdatas，执行任务 
                                     // Each break ends the row loop, so at most one task is
                                     // converted per pass.
                                     break;
@@ -780,7 +781,7 @@ namespace Pms.UserEvent.SystemEvent
                                 else
                                 {
                                     //异常
-                                    AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 5, "", noMaterialCarrierType, 1);
+                                    AddOrderData.AddTask(true, dr.Field<string>("TaskID"), (int)Task.回收, "", noMaterialCarrierType, 1);
                                     break;
                                 }
 
@@ -795,13 +796,13 @@ namespace Pms.UserEvent.SystemEvent
                                     string materialts = FunMaterials.funMaterials();
                                     if (materialts != "")
                                     {
-                                        AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 3, materialts, otherMaterialCarrierType, 1);
+                                        AddOrderData.AddTask(true, dr.Field<string>("TaskID"), (int)Task.输送回收, materialts, otherMaterialCarrierType, 1);
                                         break;
                                     }
                                     else
                                     {
                                         //取不到回收 
-                                        AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 2, "", otherMaterialCarrierType, 5);
+                                        AddOrderData.AddTask(true, dr.Field<string>("TaskID"), (int)Task.单回收, "", otherMaterialCarrierType, 5);
                                         break;
                                     }
                                 }
@@ -812,7 +813,7 @@ namespace Pms.UserEvent.SystemEvent
                             int sameMaterialCarrierType = JudgeSendCarType.SendCarType(dicSameMaterial);
                             if (sameMaterialCarrierType != 0)
                             {
-                                AddOrderData.AddTask(true, dr.Field<string>("TaskID"), 4, dr.Field<string>("Materials"), sameMaterialCarrierType, 1);
+                                AddOrderData.AddTask(true, dr.Field<string>("TaskID"), (int)Task.中转, dr.Field<string>("Materials"), sameMaterialCarrierType, 1);
                                 break;
                             }
                         }
