@@ -44,7 +44,7 @@ namespace Pms.UserEvent.Model
                 case (int)Task.单输送:
                     if (tank != "")
                     {
-                        pos = new string[] { tank ?? "", "A", "B" };
+                        pos = new string[] { tank, "A", "B" };
                         oi.BookTemplateID = "Task1";
                         oi.Reserved1 = TankID.ToString();
                     }

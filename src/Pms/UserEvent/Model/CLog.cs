@@ -154,7 +154,7 @@ namespace Pms.UserEvent.Model
         {
             string strDate = "";
             strDate = DateTime.Now.Year.ToString();
-            if (int.Parse(DateTime.Now.Month.ToString()) < 10)
+            if (DateTime.Now.Month < 10)
             {
                 strDate += "0" + DateTime.Now.Month.ToString();
             }
@@ -163,7 +163,7 @@ namespace Pms.UserEvent.Model
                 strDate += DateTime.Now.Month.ToString();
             }
 
-            if (int.Parse(DateTime.Now.Day.ToString()) < 10)
+            if (DateTime.Now.Day < 10)
             {
                 strDate += "0" + DateTime.Now.Day.ToString();
             }
@@ -172,7 +172,7 @@ namespace Pms.UserEvent.Model
                 strDate += DateTime.Now.Day.ToString();
             }
 
-            if (int.Parse(DateTime.Now.Hour.ToString()) < 10)
+            if (DateTime.Now.Hour < 10)
             {
                 strDate += "0" + DateTime.Now.Hour.ToString();
             }
@@ -181,7 +181,7 @@ namespace Pms.UserEvent.Model
                 strDate += DateTime.Now.Hour.ToString();
             }
 
-            if (int.Parse(DateTime.Now.Minute.ToString()) < 10)
+            if (DateTime.Now.Minute < 10)
             {
                 strDate += "0" + DateTime.Now.Minute.ToString();
             }
@@ -190,7 +190,7 @@ namespace Pms.UserEvent.Model
                 strDate += DateTime.Now.Minute.ToString();
             }
 
-            if (int.Parse(DateTime.Now.Second.ToString()) < 10)
+            if (DateTime.Now.Second < 10)
             {
                 strDate += "0" + DateTime.Now.Second.ToString();
             }
@@ -290,7 +290,7 @@ namespace Pms.UserEvent.Model
             DirectoryInfo dirInfo = new DirectoryInfo(strBakDir);
             // Matches "_ID_" inside the name, so a log name that contains another log name can
             // count the other's backups as well.
-            string strID = "_" + ID.ToString() + "_";
+            string strID = "_" + ID + "_";
             foreach (FileSystemInfo fInfo in dirInfo.GetFileSystemInfos())
             {
                 if (fInfo is FileInfo)

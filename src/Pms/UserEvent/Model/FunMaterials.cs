@@ -15,7 +15,7 @@ namespace Pms.UserEvent.Model
             string carddress = "";
             // Builds a map from material to station status for stations whose Materials is not
             // "0"; stations that share a material count as full if any of them is full.
-            var dicrealStationInformations = StationInformationDAL.GetList("").Tables[0].AsEnumerable().Cast<DataRow>().
+            var dicrealStationInformations = StationInformationDAL.GetList("").Tables[0].AsEnumerable().
                 //有物料的站点
                 Where(s => s.Field<string>("Materials") != "0").
                 Select(s => new

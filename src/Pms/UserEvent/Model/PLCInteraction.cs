@@ -144,7 +144,7 @@ namespace Pms.UserEvent.Model
             // address.
             foreach (var kw in Global.dicKwToDB.Keys)
             {
-                if (kw?.ToString() != "")
+                if (kw != "")
                 {
                     // The full station table is queried again on every loop pass.
                     var sis = StationInformationDAL.GetList("").Tables[0];
@@ -171,8 +171,7 @@ namespace Pms.UserEvent.Model
                 cCarrier.GetCarrier(item.Key, out carrier);
                 if (carrier != null)
                 {
-                    Dictionary<int, bool> alarms = new Dictionary<int, bool>();
-                    alarms = Alarms(carrier);
+                    Dictionary<int, bool> alarms = Alarms(carrier);
                     var dicRealstations = alarms.Where(x => x.Value == true).Select(x => x.Key).ToList();
                     if (dicRealstations.Count == 0)
                     {
@@ -198,31 +197,19 @@ namespace Pms.UserEvent.Model
             // Maps alarm IDs 1 to 12 onto carrier warning flags. The PLC reads these numbers, so
             // the ordering must not change.
             Dictionary<int, bool> d = new Dictionary<int, bool>();
-            bool WarningMotorError = c.WarningMotorError; //警告：8TM电机
-            bool WarningLostLocation = c.WarningLostLocation; //警告：卡丢失
-            bool WarningDigression = c.WarningDigression; //警告：偏离路线
-            bool WarningOperationError = c.WarningOperationError; //警告：操作错误
-            bool WarningInnerConnectionError = c.WarningInnerConnectionError; //警告：内部连接错误
-            bool WarningPgvError = c.WarningPgvError; //警告：PGV
-            bool WarningNoPower = c.WarningNoPower; //警告：没有离合器功率
-            bool WarningLowPower = c.WarningLowPower; //警告：电器低功率
-            bool WarningRouteError = c.WarningRouteError; //警告：路径错误
-            bool WarningObstacle = c.WarningObstacle; //警告：障碍物
-            bool WarningPeripheralError = c.WarningPeripheralError; //警告：周边设备
-            bool WarningEmergency = c.WarningEmergency; //警告：急停
-                                                        //异常编号
-            d.Add(1, WarningMotorError);
-            d.Add(2, WarningLostLocation);
-            d.Add(3, WarningDigression);
-            d.Add(4, WarningOperationError);
-            d.Add(5, WarningInnerConnectionError);
-            d.Add(6, WarningPgvError);
-            d.Add(7, WarningNoPower);
-            d.Add(8, WarningLowPower);
-            d.Add(9, WarningRouteError);
-            d.Add(10, WarningObstacle);
-            d.Add(11, WarningPeripheralError);
-            d.Add(12, WarningEmergency);
+            //异常编号
+            d.Add(1, c.WarningMotorError); //警告：8TM电机
+            d.Add(2, c.WarningLostLocation); //警告：卡丢失
+            d.Add(3, c.WarningDigression); //警告：偏离路线
+            d.Add(4, c.WarningOperationError); //警告：操作错误
+            d.Add(5, c.WarningInnerConnectionError); //警告：内部连接错误
+            d.Add(6, c.WarningPgvError); //警告：PGV
+            d.Add(7, c.WarningNoPower); //警告：没有离合器功率
+            d.Add(8, c.WarningLowPower); //警告：电器低功率
+            d.Add(9, c.WarningRouteError); //警告：路径错误
+            d.Add(10, c.WarningObstacle); //警告：障碍物
+            d.Add(11, c.WarningPeripheralError); //警告：周边设备
+            d.Add(12, c.WarningEmergency); //警告：急停
             return d;
         }
 

@@ -40,9 +40,8 @@ namespace Pms.UserEvent.Model
         public static int GetStatus(int id)
         {
             StringBuilder strSql = new StringBuilder();
-            // The ?? has no effect because a concatenated string is never null. Rows[0] throws if
-            // the ID does not exist.
-            strSql.Append("Select * from StationInformation"+$"  where ID={id}"??"");
+            // Rows[0] throws if the ID does not exist.
+            strSql.Append("Select * from StationInformation"+$"  where ID={id}");
             DataTable dt = DbHelperSQL.Query(strSql.ToString()).Tables[0];
             return int.Parse(dt.Rows[0]["Status"].ToString());
         }
@@ -55,7 +54,7 @@ namespace Pms.UserEvent.Model
         public static string GetMaterials(int id)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("Select * from StationInformation" + $"  where ID={id}" ?? "");
+            strSql.Append("Select * from StationInformation" + $"  where ID={id}");
             DataTable dt = DbHelperSQL.Query(strSql.ToString()).Tables[0];
             return dt.Rows[0]["Materials"].ToString();
         }
@@ -89,8 +88,7 @@ namespace Pms.UserEvent.Model
             if (dt.Rows.Count > 0)
             {
                 // Returns the ID of the row that matched.
-                int IDollumber = int.Parse(dt.Rows[0]["ID"].ToString());
-                return Tuple.Create(IDollumber, true);
+                return Tuple.Create(int.Parse(dt.Rows[0]["ID"].ToString()), true);
             }
             else
                 return Tuple.Create(-1, false);

@@ -36,9 +36,8 @@ namespace Pms.UserEvent.StepBookEvent
             // then succeeds.
             Global.SiemensS7Net.Write(Global.F_AIsThereAGVToDB, (byte)0);
             Global.SiemensS7Net.Write(Global.F_A_AGVToDB, (byte)0);
-            var b = Global.SiemensS7Net.ReadByte(Global.AReadInformation).Content;
-             // Success only when the controller echoes 2.
-             if ( b== 2)
+            // Success only when the controller echoes 2.
+            if (Global.SiemensS7Net.ReadByte(Global.AReadInformation).Content == 2)
             {
                 e.IsSuccessed = true;
             }

@@ -35,9 +35,8 @@ namespace Pms.UserEvent.StepBookEvent
             // cast to a byte.
             if (Global.SiemensS7Net.ReadByte(Global.BReadInformation).Content == 4)
             {
-                var bAGVIDDB = e.TaskBook.Carrier;
                 Global.SiemensS7Net.Write(Global.B_CIsThereAGVToDB, (byte)1);
-                Global.SiemensS7Net.Write(Global.B_CAGVIDToDB, (byte)bAGVIDDB);
+                Global.SiemensS7Net.Write(Global.B_CAGVIDToDB, (byte)e.TaskBook.Carrier);
                 e.IsSuccessed = true;
             }
             else

@@ -43,7 +43,7 @@ namespace Pms.UserEvent.StepBookEvent
             var AGV = e.TaskBook.Carrier;
             // Maps each material that is not "0" to its station status; a material repeated across
             // stations counts as full if any of its stations is full.
-            var materials = StationInformationDAL.GetList("").Tables[0].AsEnumerable().Cast<DataRow>().Where(dr => dr.Field<string>("Materials") != "0")
+            var materials = StationInformationDAL.GetList("").Tables[0].AsEnumerable().Where(dr => dr.Field<string>("Materials") != "0")
                 .Select(dr => new
                 {
                     materials = dr.Field<string>("Materials"),
@@ -54,10 +54,9 @@ namespace Pms.UserEvent.StepBookEvent
             {
                 if (item.Key == AGV)
                 {
-                    List<IsCallMaterialts> li = new List<IsCallMaterialts>();
                     // Call entries asking for the material this vehicle carries; if there are any,
                     // a transfer order (type 4) is created instead.
-                    li = Global.dicDBtoCallMaterialts.Values.Where(s => s.Materialts == item.Value).ToList();
+                    List<IsCallMaterialts> li = Global.dicDBtoCallMaterialts.Values.Where(s => s.Materialts == item.Value).ToList();
                     // If no call wants the carried material, the code looks for a filled station
                     // holding a called material and creates a delivery order (type 3) for it,
                     // marking that call as no longer pending.

@@ -198,10 +198,8 @@ namespace Pms.UserEvent.SystemEvent
                     //验证头部和尾部是否对应
                     if (frame[0] == HeadCode && frame[3] == 0x02 && frame[7] == TailCode)
                     {
-                        // Formatting as hex and parsing as hex gives back the byte's own value.
-                        // For example, 0x03 becomes "03", which becomes 3.
-                        int AGVID = Convert.ToInt32(frame[1].ToString("X2"), 16);
-                        string AGVupload = Convert.ToInt32(frame[5].ToString("X2"), 16).ToString();
+                        int AGVID = frame[1];
+                        string AGVupload = frame[5].ToString();
 
                         string InformationUpload = "0";
 
@@ -331,7 +329,6 @@ namespace Pms.UserEvent.SystemEvent
                 }
                 catch (Exception ex)
                 {
-                    string strError = $"{ex.Message}{ex.StackTrace}";
                     string remark = ex.Message + ex.StackTrace;
                     CLog.log.WriteLog("UserThread", remark);
                     // After an exception, waits 5 s before the next pass so a persistent fault
@@ -441,7 +438,7 @@ namespace Pms.UserEvent.SystemEvent
                         if (stationInformationDt[dic.Materialts] == Global.StationFill)
                         {
                             //OrderPriority=4  为填筐任务，可以直接启动任务。
-                            Global.taskControl.GetOrderList($" OrderPriority={4}", "", out var listOrderData, out var _);
+                            Global.taskControl.GetOrderList(" OrderPriority=4", "", out var listOrderData, out var _);
                             if (listOrderData.Count < 1)//没有一个为4的任务
                             {
 
@@ -463,14 +460,13 @@ namespace Pms.UserEvent.SystemEvent
                         TaskDatas.CallTime = DateTime.Now;
                         if (callcardata.IsReadData == 1)
                         {
-                            string Meterials = Global.SiemensS7Net.ReadByte(callcardata.GetFetalToolDB).Content.ToString();
-                            TaskDatas.Materials = Meterials;
+                            TaskDatas.Materials = Global.SiemensS7Net.ReadByte(callcardata.GetFetalToolDB).Content.ToString();
                         }
                         else
                         {
                             // 65535 stands for "no material read" when this row is not set to read
                             // the material address.
-                            TaskDatas.Materials = 65535.ToString();
+                            TaskDatas.Materials = "65535";
                         }
                         if (TaskDatasDAL.Add(TaskDatas) == true)
                         {
