@@ -28,13 +28,13 @@ namespace Pms.UserEvent.Model
 
         public static void ReadXML()
         {
-            XmlSerializer ff = new XmlSerializer(listAGVAboveFetalTools.GetType());
+            XmlSerializer serializer = new XmlSerializer(listAGVAboveFetalTools.GetType());
             try
             {
                 using (System.IO.TextReader reader = new System.IO.StreamReader(Global.AGVAboveFetalToolSettingPath))
                 using (XmlReader xmlReader = XmlReader.Create(reader, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
                 {
-                    listAGVAboveFetalTools = (List<AGVAboveFetalTool>)ff.Deserialize(xmlReader);
+                    listAGVAboveFetalTools = (List<AGVAboveFetalTool>)serializer.Deserialize(xmlReader);
                 }
             }
             catch (Exception ex)

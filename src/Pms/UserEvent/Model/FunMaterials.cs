@@ -12,10 +12,10 @@ namespace Pms.UserEvent.Model
         /// </summary>
         public static string funMaterials()
         {
-            string carddress = "";
+            string callMaterial = "";
             // Builds a map from material to station status for stations whose Materials is not
             // "0"; stations that share a material count as full if any of them is full.
-            var dicrealStationInformations = StationInformationDAL.GetList("").Tables[0].AsEnumerable().
+            var dicStationStatus = StationInformationDAL.GetList("").Tables[0].AsEnumerable().
                 //有物料的站点
                 Where(s => s.Field<string>("Materials") != "0").
                 Select(s => new
@@ -27,16 +27,16 @@ namespace Pms.UserEvent.Model
             foreach (var material in Global.dicDBtoCallMaterialts.Values)
             {
                 //站点是否存在配置的物料中
-                if (dicrealStationInformations.ContainsKey(material.Materialts))
+                if (dicStationStatus.ContainsKey(material.Materialts))
                 {
                     //满的
-                    if (dicrealStationInformations[material.Materialts] == Global.StationFill)
+                    if (dicStationStatus[material.Materialts] == Global.StationFill)
                     {
                         // Only the first full station with a pending call is returned, and its
                         // IsTask flag is cleared so the next call moves on to another one.
                         if (material.IsTask == true)
                         {
-                            carddress = material.Materialts;
+                            callMaterial = material.Materialts;
                             material.IsTask = false;
                             break;
                         }
@@ -44,7 +44,7 @@ namespace Pms.UserEvent.Model
                 }
             }
             // Returns an empty string when no full station has a pending call.
-            return carddress;
+            return callMaterial;
         }
         
     }

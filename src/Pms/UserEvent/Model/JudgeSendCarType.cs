@@ -20,28 +20,28 @@ namespace Pms.UserEvent.Model
         public static int CarTypeConverterSendCar(int Type)
         {
             //record和平板一样的类型
-            int jj = -1;
+            int carType = -1;
             // The carrier type is shifted by one and mapped to bit flags 1, 2, 4, 8, 16. For
             // example, Type 2 maps to 4. Any other value gives -1.
             switch (Type + 1)
             {
                 case 1://酶标板1
-                    jj = 1;
+                    carType = 1;
                     break;
                 case 2://清机台homogenizer
-                    jj = 2;
+                    carType = 2;
                     break;
                 case 3://清机台空
-                    jj = 4;
+                    carType = 4;
                     break;
                 case 4://清机台满
-                    jj = 8;
+                    carType = 8;
                     break;
                 case 5://废料
-                    jj = 16;
+                    carType = 16;
                     break;
             }
-            return jj;
+            return carType;
         }
 
 
@@ -56,7 +56,7 @@ namespace Pms.UserEvent.Model
             // example, 1+8 gives 9. Repeated types or unknown types (-1) spoil the sum.
             if (dicAGVtoMeaterials.Count > 0)
             {
-                int jj = 0;
+                int carTypes = 0;
                 foreach (var item in dicAGVtoMeaterials)
                 {
                     CCarrierController carrierController = new CCarrierController();
@@ -64,9 +64,9 @@ namespace Pms.UserEvent.Model
                     // A carrier that is not found leaves carrier null, and the next line then
                     // throws.
                     carrierController.GetCarrier(item.Key, out carrier);
-                    jj = jj + CarTypeConverterSendCar(carrier.Type);
+                    carTypes = carTypes + CarTypeConverterSendCar(carrier.Type);
                 }
-                return jj;
+                return carTypes;
             }
             else
                 return 0;

@@ -148,9 +148,9 @@ namespace Pms.UserEvent.Model
                 {
                     // The full station table is queried again on every loop pass.
                     var sis = StationInformationDAL.GetList("").Tables[0];
-                    var dicRealstations = sis.AsEnumerable().Select(dr => dr.Field<string>("Name")).ToList();
+                    var stationNames = sis.AsEnumerable().Select(dr => dr.Field<string>("Name")).ToList();
                     //需要的点，判定此点是否有效
-                    if (dicRealstations.Contains(kw))
+                    if (stationNames.Contains(kw))
                     {
                         //获取到kw链接的名称与物料的对应关系
                         int material = StationInformationDAL.GetMaterialsToName(kw);
@@ -172,8 +172,8 @@ namespace Pms.UserEvent.Model
                 if (carrier != null)
                 {
                     Dictionary<int, bool> alarms = Alarms(carrier);
-                    var dicRealstations = alarms.Where(x => x.Value == true).Select(x => x.Key).ToList();
-                    if (dicRealstations.Count == 0)
+                    var activeAlarms = alarms.Where(x => x.Value == true).Select(x => x.Key).ToList();
+                    if (activeAlarms.Count == 0)
                     {
                         // A 0 means no alarm is active.
                         Global.SiemensS7Net.Write(item.Value, Convert.ToByte(0));
@@ -181,7 +181,7 @@ namespace Pms.UserEvent.Model
                     else
                     {
                         //发送给PLC一个异常名称的ID
-                        dicRealstations.ForEach(x => Global.SiemensS7Net.Write(item.Value, (byte)x));
+                        activeAlarms.ForEach(x => Global.SiemensS7Net.Write(item.Value, (byte)x));
                     }
                 }
             }

@@ -100,19 +100,19 @@ namespace Pms.UserEvent.Model
         /// 修改StationInformation
         /// </summary>
         /// <returns></returns>
-        public static bool Update(int id, int stattus, string materitals)
+        public static bool Update(int id, int status, string materials)
         {
             var strSql = new StringBuilder();
-            strSql.Append($"update StationInformation set Status={stattus} ");
-            // An empty materitals leaves Materials unchanged. The @Materials parameter is still
-            // passed even when the SQL does not use it.
-            if (materitals != "")
+            strSql.Append($"update StationInformation set Status={status} ");
+            // An empty materials string leaves Materials unchanged. The @Materials parameter is
+            // still passed even when the SQL does not use it.
+            if (materials != "")
             {
                 strSql.Append(" , Materials=@Materials ");
             }
             strSql.Append($"  where ID={id}");
             // Returns true when at least one row was changed.
-            int rows = DbHelperSQL.ExecuteSql(strSql.ToString(), new SqlParameter("@Materials", materitals ?? ""));
+            int rows = DbHelperSQL.ExecuteSql(strSql.ToString(), new SqlParameter("@Materials", materials ?? ""));
             if (rows > 0)
             {
                 return true;

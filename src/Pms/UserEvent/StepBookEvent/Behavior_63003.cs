@@ -33,13 +33,13 @@ namespace Pms.UserEvent.StepBookEvent
         protected override void StepBookEnd(object sender, P_StepBookExecuteEventArgs e)
         {
             Global.SiemensS7Net.Write(Global.AWriteInformation, (byte)3);
-            var aAGVIDDB = e.TaskBook.Carrier;
+            var AGVID = e.TaskBook.Carrier;
             // Only vehicles already in the fixture dictionary are reset; the database row is
             // updated with "0" to match the in-memory value.
-            if (Global.dicAGVtoFetalID.ContainsKey(aAGVIDDB))
+            if (Global.dicAGVtoFetalID.ContainsKey(AGVID))
             {
-                AGVAboveFetalTool a = new AGVAboveFetalTool() { AGVID = aAGVIDDB, Meaterials = "0" };
-                Global.dicAGVtoFetalID[aAGVIDDB] = "0";
+                AGVAboveFetalTool a = new AGVAboveFetalTool() { AGVID = AGVID, Meaterials = "0" };
+                Global.dicAGVtoFetalID[AGVID] = "0";
                 AGVAboveFetalToolInformationDAL.Update(a);
             }
             

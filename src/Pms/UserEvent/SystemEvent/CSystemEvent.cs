@@ -183,7 +183,7 @@ namespace Pms.UserEvent.SystemEvent
 
             return true;
         }
-        private  void DataHander()
+        private  void DataHandler()
         {
             try
             {
@@ -311,7 +311,7 @@ namespace Pms.UserEvent.SystemEvent
             int listenerId;
             EFailCode code;
             // Registers the callback once, before the loop starts, so DataReceiveHandler fills
-            // receiveBuffer for DataHander.
+            // receiveBuffer for DataHandler.
             RegisterRes = _CarrierController.RegisterTransparentDataReceive(transDataReceiveHandler, out listenerId, out code);
 
 
@@ -324,7 +324,7 @@ namespace Pms.UserEvent.SystemEvent
                     PLCCallAGV();
                     ConverterAddTask();
                     SendStopCar();
-                    DataHander();
+                    DataHandler();
                     Thread.Sleep(100);
                 }
                 catch (Exception ex)
@@ -420,7 +420,7 @@ namespace Pms.UserEvent.SystemEvent
 
 
                 // Stations that share a Materials value count as full if any of them is full.
-                var stationInformationDt = StationInformationDAL.GetList("")
+                var dicStationStatus = StationInformationDAL.GetList("")
                     .Tables[0]
                     .AsEnumerable()
                     .Where(dr => dr.Field<string>("Materials") != "0")
@@ -433,9 +433,9 @@ namespace Pms.UserEvent.SystemEvent
 
                 foreach (var dic in Global.dicDBtoCallMaterialts.Values)
                 {
-                    if (stationInformationDt.ContainsKey(dic.Materialts))
+                    if (dicStationStatus.ContainsKey(dic.Materialts))
                     {
-                        if (stationInformationDt[dic.Materialts] == Global.StationFill)
+                        if (dicStationStatus[dic.Materialts] == Global.StationFill)
                         {
                             //OrderPriority=4  为填筐任务，可以直接启动任务。
                             Global.taskControl.GetOrderList(" OrderPriority=4", "", out var listOrderData, out var _);
