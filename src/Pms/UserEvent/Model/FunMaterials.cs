@@ -17,7 +17,7 @@ namespace Pms.UserEvent.Model
             // "0"; stations that share a material count as full if any of them is full.
             var dicStationStatus = StationInformationDAL.GetList("").Tables[0].AsEnumerable().
                 //有物料的站点
-                Where(s => s.Field<string>("Materials") != "0").
+                Where(s => s.Field<string>("Materials") != Global.NoMaterials).
                 Select(s => new
                 {
                     materials = s.Field<string>("Materials"),

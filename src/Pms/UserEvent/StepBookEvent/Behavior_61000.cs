@@ -45,7 +45,7 @@ namespace Pms.UserEvent.StepBookEvent
 
             // Marks the station empty and sets its material to "0". The step succeeds only if that
             // update succeeds.
-            if (StationInformationDAL.Update(Id, Global.StationEmpty,"0"))//修改为空 AGV上报数据时清空对应状态的站点数据
+            if (StationInformationDAL.Update(Id, Global.StationEmpty, Global.NoMaterials))//修改为空 AGV上报数据时清空对应状态的站点数据
             {
                 e.IsSuccessed = true;
             }

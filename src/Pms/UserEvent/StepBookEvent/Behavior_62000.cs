@@ -63,9 +63,9 @@ namespace Pms.UserEvent.StepBookEvent
                         AGVAboveFetalTool AGVAboveFetalTool = new AGVAboveFetalTool
                         {
                             AGVID =AGVID,
-                            Meaterials = "0"
+                            Meaterials = Global.NoMaterials
                         };
-                        Global.dicAGVtoFetalID[AGVID] = "0";
+                        Global.dicAGVtoFetalID[AGVID] = Global.NoMaterials;
                         AGVAboveFetalToolInformationDAL.Update(AGVAboveFetalTool);
                     }
                     e.IsSuccessed = true;

@@ -38,8 +38,8 @@ namespace Pms.UserEvent.StepBookEvent
             // updated with "0" to match the in-memory value.
             if (Global.dicAGVtoFetalID.ContainsKey(AGVID))
             {
-                AGVAboveFetalTool a = new AGVAboveFetalTool() { AGVID = AGVID, Meaterials = "0" };
-                Global.dicAGVtoFetalID[AGVID] = "0";
+                AGVAboveFetalTool a = new AGVAboveFetalTool() { AGVID = AGVID, Meaterials = Global.NoMaterials };
+                Global.dicAGVtoFetalID[AGVID] = Global.NoMaterials;
                 AGVAboveFetalToolInformationDAL.Update(a);
             }
             

@@ -43,7 +43,7 @@ namespace Pms.UserEvent.StepBookEvent
             var AGV = e.TaskBook.Carrier;
             // Maps each material that is not "0" to its station status; a material repeated across
             // stations counts as full if any of its stations is full.
-            var materials = StationInformationDAL.GetList("").Tables[0].AsEnumerable().Where(dr => dr.Field<string>("Materials") != "0")
+            var materials = StationInformationDAL.GetList("").Tables[0].AsEnumerable().Where(dr => dr.Field<string>("Materials") != Global.NoMaterials)
                 .Select(dr => new
                 {
                     materials = dr.Field<string>("Materials"),

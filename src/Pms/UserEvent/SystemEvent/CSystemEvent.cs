@@ -201,7 +201,7 @@ namespace Pms.UserEvent.SystemEvent
                         int AGVID = frame[1];
                         string AGVupload = frame[5].ToString();
 
-                        string InformationUpload = "0";
+                        string InformationUpload = Global.NoMaterials;
 
                         // Upload codes 111 to 118 map to "1" to "8"; any other code becomes "0".
                         // For example, byte 0x70 is 112, which becomes "2".
@@ -423,7 +423,7 @@ namespace Pms.UserEvent.SystemEvent
                 var dicStationStatus = StationInformationDAL.GetList("")
                     .Tables[0]
                     .AsEnumerable()
-                    .Where(dr => dr.Field<string>("Materials") != "0")
+                    .Where(dr => dr.Field<string>("Materials") != Global.NoMaterials)
                     .Select(dr => new
                     {
                         materials = dr.Field<string>("Materials"),
@@ -727,7 +727,7 @@ namespace Pms.UserEvent.SystemEvent
                             {
                                 foreach (var material in Global.dicDBtoCallMaterialts.Values)
                                 {
-                                    if (material.Materialts == item.Value && item.Value != "0")
+                                    if (material.Materialts == item.Value && item.Value != Global.NoMaterials)
                                     {
                                         //叫料对应在架物料相同的AGV                                   
                                         if (!dicSameMaterial.ContainsKey(item.Key))
