@@ -716,7 +716,8 @@ namespace Pms.UserEvent.SystemEvent
                         foreach (var item in Global.dicAGVtoFetalID)
                         {
                             _CarrierController.GetCarrier(item.Key, out var carrier);
-                            // Skips AGVs that the fleet does not hold, are offline or whose current order has source 2.
+                            // Skips AGVs that the fleet does not hold, that are offline, or whose
+                            // current order has source 2.
                             if (carrier == null || carrier.SystemOrderSource == 2 || !carrier.Online) { continue; }//送模单，手动单系统送货单，已经是这个物料了，这个车需要塞进接料列表里头。
 
 
